@@ -13,30 +13,30 @@ namespace XGXTCrocodile
         private static TableDetailCollection GTA_IV = null;
 
         private static string[] GTA_SA_TABLES = new string[] {
-             c.l("QQBNAEIAVQBMAEEARQA="),
-             c.l("QgBDAEUAUwBBAFIANAA="),
-             c.l("QgBDAEUAUwBBAFIAMgA="),
-             c.l("QgBDAE8AVQA="),
-             c.l("UwBXAEUARQBUADEA"),
-             c.l("UwBXAEUARQBUADIA"),
-             c.l("WgBFAFIATwAxAA=="),
-             c.l("WgBFAFIATwAzAA=="),
-             c.l("VwBVAFoASQAyAA=="),
-             c.l("VwBVAFoASQA0AA=="),
+             StringCipher.Decode("QQBNAEIAVQBMAEEARQA="),
+             StringCipher.Decode("QgBDAEUAUwBBAFIANAA="),
+             StringCipher.Decode("QgBDAEUAUwBBAFIAMgA="),
+             StringCipher.Decode("QgBDAE8AVQA="),
+             StringCipher.Decode("UwBXAEUARQBUADEA"),
+             StringCipher.Decode("UwBXAEUARQBUADIA"),
+             StringCipher.Decode("WgBFAFIATwAxAA=="),
+             StringCipher.Decode("WgBFAFIATwAzAA=="),
+             StringCipher.Decode("VwBVAFoASQAyAA=="),
+             StringCipher.Decode("VwBVAFoASQA0AA=="),
         };
 
         private static string[] GTA_IV_TABLES = new string[] {
 
-             c.l("QQBVAFQATwBFAFIAVAA="),
-             c.l("QQBYAEkAUwBUAFUAVAA="),
-             c.l("QgAxAEEAVQBEAA=="),
-             c.l("QgBCAFIASQBEAEUA"),
-             c.l("RwBDAEMAQwAxAEEAVQA="),
-             c.l("RwBNADQAQQBVAEQA"),
-             c.l("UABVAEwATwBWAEUAUgA="),
-             c.l("VwBFAEEAWgBMADEAMAA="),
-             c.l("UABVAEIATABCADMAMgA="),
-             c.l("UgBPAE0AQQBOADYA"),
+             StringCipher.Decode("QQBVAFQATwBFAFIAVAA="),
+             StringCipher.Decode("QQBYAEkAUwBUAFUAVAA="),
+             StringCipher.Decode("QgAxAEEAVQBEAA=="),
+             StringCipher.Decode("QgBCAFIASQBEAEUA"),
+             StringCipher.Decode("RwBDAEMAQwAxAEEAVQA="),
+             StringCipher.Decode("RwBNADQAQQBVAEQA"),
+             StringCipher.Decode("UABVAEwATwBWAEUAUgA="),
+             StringCipher.Decode("VwBFAEEAWgBMADEAMAA="),
+             StringCipher.Decode("UABVAEIATABCADMAMgA="),
+             StringCipher.Decode("UgBPAE0AQQBOADYA"),
 
         };
 
@@ -52,7 +52,7 @@ namespace XGXTCrocodile
                 if (GTA_SA == null)
                 {
                     GTA_SA = new TableDetailCollection();
-                    GTA_SA.Open(Path.Combine(System.Windows.Forms.Application.StartupPath, c.l("cwB0AGEAdABpAGMAXABnAHQAYQBfAHMAYQAuAHQAZABjAA==")));
+                    GTA_SA.Open(Path.Combine(System.Windows.Forms.Application.StartupPath, StringCipher.Decode("cwB0AGEAdABpAGMAXABnAHQAYQBfAHMAYQAuAHQAZABjAA==")));
                 }
                 return GTA_SA;
             }
@@ -61,7 +61,7 @@ namespace XGXTCrocodile
                 if (GTA_IV == null)
                 {
                     GTA_IV = new TableDetailCollection();
-                    GTA_IV.Open(Path.Combine(System.Windows.Forms.Application.StartupPath, c.l("")));
+                    GTA_IV.Open(Path.Combine(System.Windows.Forms.Application.StartupPath, StringCipher.Decode("")));
                 }
                 return GTA_IV;
             }
@@ -147,7 +147,7 @@ namespace XGXTCrocodile
         public static Encoding GetEncoding(EncodingType type)
         {
             if (type == EncodingType.Code_Page_437) return Encoding.GetEncoding(437);
-            return Encoding.GetEncoding(c.l("dQB0AGYALQAxADYAbABlAA=="));
+            return Encoding.GetEncoding(StringCipher.Decode("dQB0AGYALQAxADYAbABlAA=="));
         }
     }
 }

@@ -56,6 +56,11 @@ namespace XGXTCrocodile
             bw.Write(Encoding.ASCII.GetBytes(_name.PadRight(NAME_SIZE, '\0')), 0, NAME_SIZE);
         }
 
+        private static int CharSize(EncodingType encodingType)
+        {
+            return encodingType == EncodingType.Code_Page_437 ? 1 : 2;
+        }
+
         /// <summary>
         /// Reads the table's TKEY and TDAT blocks, leaving the stream at the end of its TDAT block.
         /// </summary>
@@ -78,7 +83,7 @@ namespace XGXTCrocodile
             br.BaseStream.Position += 4;//Skip the "TDAT" block name
             byte[] data = br.ReadBytes(br.ReadInt32());
             Encoding encoding = Vault.GetEncoding(encodingType);
-            int charSize = encodingType == EncodingType.Code_Page_437 ? 1 : 2;
+            int charSize = CharSize(encodingType);
             for (int i = 0; i < _items.Count; i++)
             {
                 int end = _items[i].Offset;
@@ -99,7 +104,7 @@ namespace XGXTCrocodile
             if (!isFirst) WriteName(bw);
 
             Encoding encoding = Vault.GetEncoding(encodingType);
-            byte[] terminator = new byte[encodingType == EncodingType.Code_Page_437 ? 1 : 2];
+            byte[] terminator = new byte[CharSize(encodingType)];
             MemoryStream data = new MemoryStream();
             for (int i = 0; i < _items.Count; i++)
             {

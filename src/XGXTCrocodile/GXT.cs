@@ -229,6 +229,7 @@ namespace XGXTCrocodile
             if (_tables != null) _tables.Clear();
             
             _hasNames = false;
+            _hasGXT = false;
             _filePath = filePath;
             BinaryReader br = null;
             try
@@ -338,7 +339,7 @@ namespace XGXTCrocodile
                     if (progressReporter.CancellationPending)
                     {
                         progressReporter.ReportProgress(-2, "");
-                        break;
+                        return;
                     }
                     progressReporter.ReportProgress(Vault.GetPercentage(i, _tables.Count));
                 }

@@ -16,7 +16,7 @@ static class StringCipher
     internal static string Decode(string text)
     {
         byte[] bytes = Convert.FromBase64String(text);
-            return System.Text.Encoding.Unicode.GetString(bytes, 0, bytes.Length);
+        return System.Text.Encoding.Unicode.GetString(bytes, 0, bytes.Length);
     }
 
     internal static int GetState()

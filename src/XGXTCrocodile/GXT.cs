@@ -114,7 +114,7 @@ namespace XGXTCrocodile
         #endregion
         #endregion
 
-         #region General
+        #region General
         //---Compulsary
         #region Find methods
         /// <summary>

@@ -20,7 +20,6 @@ namespace XGXTCrocodile
 
         private GXTTableCollection _tables = new GXTTableCollection();
 
-        //EXTRA BITS
         //Search info
         public SearchInfo SearchInfo = null;
         
@@ -115,7 +114,6 @@ namespace XGXTCrocodile
         #endregion
 
         #region General
-        //---Compulsary
         #region Find methods
         /// <summary>
         /// Finds a GXT item by its CRC32 name.
@@ -197,7 +195,6 @@ namespace XGXTCrocodile
             }
         }
 
-        //---Optional-----
         /// <summary>
         /// Opens the GXT file specified.
         /// </summary>
@@ -237,7 +234,7 @@ namespace XGXTCrocodile
                 File.SetAttributes(_filePath, FileAttributes.Normal);
                 br = new BinaryReader(File.OpenRead(filePath));
 
-                //1.Get the version numbe& encoding type
+                //Get the version number & encoding type
                 _version = br.ReadInt32();
                 _encodingType = Vault.GetEncodingType(_version);
                 br.BaseStream.Position += 4;//Skip the "TABL" block name
@@ -250,7 +247,7 @@ namespace XGXTCrocodile
                 Stopwatch sw = new Stopwatch();
                 sw.Start();
                 
-                //2.Read the tables (if reporting to a thread, do so on the progressChanged method)
+                //Read the tables (if reporting to a thread, do so on the progressChanged method)
                 if (progressReporter != null) progressReporter.ReportProgress(-1, StringCipher.Decode("LQAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ALQAtAE8AcABlAG4AaQBuAGcALQAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ALQAtAA0ACgBSAGUAYQBkAGkAbgBnACAAdABhAGIAbABlAHMALgAuAC4A"));
                 for (int i = 0; i < tableCount; i++)
                 {
@@ -270,7 +267,7 @@ namespace XGXTCrocodile
                 }
                 if (progressReporter != null) progressReporter.ReportProgress(-1, "");
 
-                //3.Recognise the game (if necessary)
+                //Recognise the game (if necessary)
                 if (game == Game.Unknown)
                 {
                     if (progressReporter != null) progressReporter.ReportProgress(-1, StringCipher.Decode(""));
@@ -281,7 +278,7 @@ namespace XGXTCrocodile
                 else _currentGame = game;
                 GlobalStaticDetailCollection = Vault.GetDetailsCollection(_currentGame);
 
-                //4.Import the GXT tables
+                //Import the GXT tables
                 for (int i = 0; i < _tables.Count; i++)
                 {
                     _tables[i].ReadData(br, i == 0, _encodingType);
@@ -302,17 +299,17 @@ namespace XGXTCrocodile
                     }
                 }
 
-                //5.Import the tables detail associated with this GXT file
+                //Import the tables detail associated with this GXT file
                 PrivateDetailCollection.Read(br);
                 sw.Stop();
                 if (progressReporter != null) progressReporter.ReportProgress(-1, String.Format(StringCipher.Decode
                     ("VABpAG0AZQAgAFQAYQBrAGUAbgAgADoAIAB7ADAAfQANAAoALQAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ALQAtAEYAaQBuAGkAcwBoAGUAZAAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ALQAtAC0ADQAKAA0ACgA="),
                     sw.Elapsed));
 
-                //8.Local search
+                //Local search
                 MatchCRCValues(progressReporter);
 
-                //9,Save
+                //Mark the GXT as loaded
                 _hasGXT = true;
             }
             finally { if (br != null) br.Close(); }
@@ -376,27 +373,27 @@ namespace XGXTCrocodile
                 bw.Write(1279410516);//"TABL"
                 bw.Write(TablesBlockSize);
 
-                //1.Save the header
+                //Save the header
                 long headerPosition = bw.BaseStream.Position;
                 bw.BaseStream.Position += TablesBlockSize;//Skip the header anyway
 
-                //2.Write the data of each of the tables
+                //Write the data of each of the tables
                 for (int i = 0; i < _tables.Count; i++)
                 {
                     _tables[i].WriteData(bw, i == 0, _encodingType);
                 }
 
-                //3.Write the extra details
+                //Write the extra details
                 PrivateDetailCollection.Write(bw);
 
-                //4.Write the header
+                //Write the header
                 bw.BaseStream.Position = headerPosition;
                 for (int i = 0; i < _tables.Count; i++)
                 {
                     _tables[i].WriteHeader(bw);
                 }
 
-                //5.Save to disk
+                //Save to disk
                 bw.Close();
                 FileInfo fi = new FileInfo(filePath);
                 if (fi.Exists) fi.Delete();
@@ -406,8 +403,6 @@ namespace XGXTCrocodile
             finally { if (bw != null) bw.Close(); }
         }
 
-        //-----Optional Hacking Tool methods-----
-        //---TABLE---
         /// <summary>
         /// Adds a table to the file, if it does not already exist.
         /// </summary>
